@@ -35,6 +35,8 @@ namespace Updater
         public static string _idFTP = "administrator";
         public static string _pwFTP = "YOUR_FTP_PASSWORD";
         public static string ftpPathPort = ":21";
+        // 설정 파일의 FTP 서버 주소 (host:port), 없으면 코드의 주소를 쓴다
+        public static string str_FtpServer = "";
 
         //현재 버전과 최신 버전 저장 변수 init으로 초기값 설정하고 XML 파일을 읽고 저장
         public static string verCurrentGame = "init";
@@ -132,6 +134,8 @@ namespace Updater
             string ftpPathPortSet = string.Empty;
             str = URI.Split('/');
             ftpPathPortSet = @"ftp://" + str[0] + ftpPathPort;
+            if (str_FtpServer != string.Empty)
+                ftpPathPortSet = @"ftp://" + str_FtpServer;
             str[0] = ftpPathPortSet;
             ftpPathPortSet = string.Join(@"/", str) + "/";
             return ftpPathPortSet;
@@ -262,6 +266,9 @@ namespace Updater
                             break;
                         case "MainGameName":
                             str_MainGameName = xn.InnerText.ToUpper();
+                            break;
+                        case "FtpServer":
+                            str_FtpServer = xn.InnerText;
                             break;
                     }
                 }
