@@ -31,9 +31,9 @@ namespace Updater
         // 로드할 XML 파일 경로
         private static string pathFileXML;
 
-        //FTP 네임
-        public static string _idFTP = "administrator";
-        public static string _pwFTP = "YOUR_FTP_PASSWORD";
+        //FTP 네임 (설정 파일의 FtpId, FtpPassword 에서 읽는다)
+        public static string _idFTP = "";
+        public static string _pwFTP = "";
         public static string ftpPathPort = ":21";
         // 설정 파일의 FTP 서버 주소 (host:port), 없으면 코드의 주소를 쓴다
         public static string str_FtpServer = "";
@@ -269,6 +269,12 @@ namespace Updater
                             break;
                         case "FtpServer":
                             str_FtpServer = xn.InnerText;
+                            break;
+                        case "FtpId":
+                            _idFTP = xn.InnerText;
+                            break;
+                        case "FtpPassword":
+                            _pwFTP = xn.InnerText;
                             break;
                     }
                 }

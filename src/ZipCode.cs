@@ -37,8 +37,8 @@ namespace Updater
         {
             try
             {
-                FileStream fs = File.OpenRead(pathZIP); // 압축 파일을 연다
-                ZipInputStream zipInputStream = new ZipInputStream(fs); // ZIP파일 내 파일을 가져옴
+                using FileStream fs = File.OpenRead(pathZIP); // 압축 파일을 연다
+                using ZipInputStream zipInputStream = new ZipInputStream(fs); // ZIP파일 내 파일을 가져옴
 
                 ZipEntry zipEntry = zipInputStream.GetNextEntry();
                 string basePath = System.IO.Path.GetFullPath(path + "/"); // 압축 해제 기준 폴더
@@ -63,7 +63,7 @@ namespace Updater
                     {   // 폴더가 아닌 파일의 경우
                         #region 압축해제(파일의 경우)
 
-                        FileStream streamWriter = File.Create(fullPath); // 파일을 연다
+                        using FileStream streamWriter = File.Create(fullPath); // 파일을 연다
                         int size = 2048;
                         byte[] data = new byte[2048];
 
@@ -88,6 +88,7 @@ namespace Updater
             catch(Exception e)
             {
                 FTPCode.DebugLog(string.Format("압축해제중 오류가 발생하였습니다.\n오류 내용 : {0}\r\n{1}", e, Form1._debug.Text));
+                throw; // 호출한 쪽이 버전을 기록하지 않도록 알린다
             }
 
 

@@ -13,6 +13,8 @@ namespace Updater.Tests
     {
         public readonly string Root = XMLCodeTests.NewFolder();
         public readonly int Port = FreePort();
+        // 설정 파일로 넘기는 테스트 계정
+        public const string Id = "patch", Password = "patch-pw";
         readonly Process process;
 
         public static int FreePort()
@@ -26,7 +28,7 @@ namespace Updater.Tests
 
         public PatchServer()
         {
-            process = Process.Start(new ProcessStartInfo("/usr/bin/python3", string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -u {1} -P {2} -d {3}", Port, XMLCode._idFTP, XMLCode._pwFTP, Root)) { UseShellExecute = false });
+            process = Process.Start(new ProcessStartInfo("/usr/bin/python3", string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -u {1} -P {2} -d {3}", Port, Id, Password, Root)) { UseShellExecute = false });
             for (int i = 0; i < 100; i++)
             {
                 try { new TcpClient("127.0.0.1", Port).Close(); return; }
@@ -35,12 +37,13 @@ namespace Updater.Tests
         }
 
         // 홀덤 패치 폴더에 Version.txt 와 <version>.zip 을 올린다
-        public void Publish(string version, params string[] names)
+        public string Publish(string version, params string[] names)
         {
             string folder = Root + XMLCode.pathFileGameFTP_Holdem.Substring(XMLCode.pathFileGameFTP_Holdem.IndexOf('/'));
             Directory.CreateDirectory(folder);
             File.WriteAllText(folder + "/Version.txt", version + "\r\n");
             ZipCodeTests.MakeZip(folder + "/" + version + ".zip", names);
+            return folder;
         }
 
         public void Dispose()
@@ -58,7 +61,7 @@ namespace Updater.Tests
         static string Start(string game, string ftpServer)
         {
             string path = XMLCodeTests.NewFolder();
-            File.WriteAllText(path + "/Setting_Option.xml", string.Format("<Setting><MainGameName>{0}</MainGameName><FtpServer>{1}</FtpServer></Setting>", game, ftpServer));
+            File.WriteAllText(path + "/Setting_Option.xml", string.Format("<Setting><MainGameName>{0}</MainGameName><FtpServer>{1}</FtpServer><FtpId>{2}</FtpId><FtpPassword>{3}</FtpPassword></Setting>", game, ftpServer, PatchServer.Id, PatchServer.Password));
             XMLCode.LoadXML_Setting(path);
             Form1.LoadGame(path);
             return path;
@@ -82,10 +85,11 @@ namespace Updater.Tests
         }
 
         [Fact]
-        public void GameUpdate_ServerRefuses_LogsAndKeepsVersion()
+        public void GameUpdate_ServerRefusesOrPatchBroken_LogsAndKeepsVersion()
         {
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FTPCode.pathDebugLog);
-            foreach (string path in new[] { Start("Baduki", "127.0.0.1:" + server.Port), Start("Holdem", "127.0.0.1:" + PatchServer.FreePort()) })
+            File.WriteAllText(server.Publish("1.2") + "/1.2.zip", "not a zip file");
+            foreach (string path in new[] { Start("Baduki", "127.0.0.1:" + server.Port), Start("Holdem", "127.0.0.1:" + PatchServer.FreePort()), Start("Holdem", "127.0.0.1:" + server.Port) })
             {
                 File.Delete(log);
                 string before = File.ReadAllText(path + "/LOG.xml");

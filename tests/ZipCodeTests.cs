@@ -37,15 +37,14 @@ namespace Updater.Tests
         }
 
         [Fact]
-        public void Unzip_BrokenZip_WritesDebugLog()
+        public void Unzip_BrokenZip_WritesDebugLogAndThrows()
         {
             string path = XMLCodeTests.NewFolder();
             File.WriteAllText(path + "/broken.zip", "not a zip file");
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FTPCode.pathDebugLog);
             File.Delete(log);
 
-            new ZipCode().Unzip(path, path + "/broken.zip");
-
+            Assert.ThrowsAny<Exception>(() => new ZipCode().Unzip(path, path + "/broken.zip"));
             Assert.Contains("압축해제중 오류가 발생하였습니다", File.ReadAllText(log));
         }
     }
