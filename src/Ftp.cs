@@ -291,9 +291,7 @@ namespace Updater
         public static void SaveXMLRegistry(string path)
         {
             System.Xml.XmlTextWriter textWriter = new System.Xml.XmlTextWriter(path + "/LOG.xml", System.Text.Encoding.UTF8);
-            // step-2 
             textWriter.WriteStartDocument();
-            // step-3 
             textWriter.WriteStartElement("ServerSetting");
             textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate);
             textWriter.WriteElementString(gameFileCurrentVersion_Hodem, verCurrentGame_Holdem);
@@ -334,9 +332,7 @@ namespace Updater
                     break;
             }
             System.Xml.XmlTextWriter textWriter = new System.Xml.XmlTextWriter(path + "/LOG.xml", System.Text.Encoding.UTF8);
-            // step-2 
             textWriter.WriteStartDocument();
-            // step-3 
             textWriter.WriteStartElement("ServerSetting");
             textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate);
             textWriter.WriteElementString(gameFileCurrentVersion_Hodem, verCurrentGame_Holdem);
@@ -353,9 +349,7 @@ namespace Updater
         public static void SaveXML(string path, string version2, string version_holdem, string version_baduki, string version_4s_baduki, string version_bakara, string version_sudda, string version_matgo)
         {
             System.Xml.XmlTextWriter textWriter = new System.Xml.XmlTextWriter(path + "/LOG.xml", System.Text.Encoding.UTF8);
-            // step-2 
             textWriter.WriteStartDocument();
-            // step-3 
             textWriter.WriteStartElement("ServerSetting");
             textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate = version2);
             textWriter.WriteElementString(gameFileCurrentVersion_Hodem, verCurrentGame_Holdem = version_holdem);
