@@ -346,12 +346,12 @@ namespace Updater
             textWriter.WriteEndDocument();
             textWriter.Close();
         }
-        public static void SaveXML(string path, string version2, string version_holdem, string version_baduki, string version_4s_baduki, string version_bakara, string version_sudda, string version_matgo)
+        public static void SaveXML(string path, string version_updater, string version_holdem, string version_baduki, string version_4s_baduki, string version_bakara, string version_sudda, string version_matgo)
         {
             System.Xml.XmlTextWriter textWriter = new System.Xml.XmlTextWriter(path + "/LOG.xml", System.Text.Encoding.UTF8);
             textWriter.WriteStartDocument();
             textWriter.WriteStartElement("ServerSetting");
-            textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate = version2);
+            textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate = version_updater);
             textWriter.WriteElementString(gameFileCurrentVersion_Hodem, verCurrentGame_Holdem = version_holdem);
             textWriter.WriteElementString(gameFileCurrentVersion_Baduki, verCurrentGame_Baduki = version_baduki);
             textWriter.WriteElementString(gameFileCurrentVersion_Four_Season_Baduki, verCurrentGame_Four_Season_Baduki = version_4s_baduki);
