@@ -61,16 +61,16 @@ namespace Updater
 
         //텍사스 홀덤 경로
         public static string verCurrentGame_Holdem = "init";
-        public static string str_GameFolder_Name_Hodem = "Holdem";
+        public static string str_GameFolder_Name_Holdem = "Holdem";
         public const string pathFileGameFTP_Holdem = "203.0.113.10/Dev_Server_Patch_Folder/JalreRio/GameUpdate/Holdem";
-        public static string pathGameEXE_Hodem = @"Data/Holdem/Mango.exe";
-        public const string gameFileCurrentVersion_Hodem = "GameCurrentVersion_Hodem";
+        public static string pathGameEXE_Holdem = @"Data/Holdem/Mango.exe";
+        public const string gameFileCurrentVersion_Holdem = "GameCurrentVersion_Hodem"; // 기존 LOG.xml 의 태그 이름이라 그대로 둔다
 
         //바둑이 경로
         public static string verCurrentGame_Baduki = "init";
         public static string str_GameFolder_Name_Baduki = "Baduki";
         public const string pathFileGameFTP_Baduki = "203.0.113.10/Dev_Server_Patch_Folder/JalreRio/GameUpdate/Baduki";
-        public static string pathGameEXE_Baduk = @"Data/Baduki/PokerKing.exe";
+        public static string pathGameEXE_Baduki = @"Data/Baduki/PokerKing.exe";
         public const string gameFileCurrentVersion_Baduki = "GameCurrentVersion_Baduki";
 
         //포시즌 바둑이 경로
@@ -193,7 +193,7 @@ namespace Updater
                         case RegistryVersion:
                             verRegistryValue = xn.InnerText;
                             break;
-                        case gameFileCurrentVersion_Hodem:
+                        case gameFileCurrentVersion_Holdem:
                             verCurrentGame_Holdem = xn.InnerText;
                             break;
                         case gameFileCurrentVersion_Baduki:
@@ -294,7 +294,7 @@ namespace Updater
             textWriter.WriteStartDocument();
             textWriter.WriteStartElement("ServerSetting");
             textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate);
-            textWriter.WriteElementString(gameFileCurrentVersion_Hodem, verCurrentGame_Holdem);
+            textWriter.WriteElementString(gameFileCurrentVersion_Holdem, verCurrentGame_Holdem);
             textWriter.WriteElementString(gameFileCurrentVersion_Baduki, verCurrentGame_Baduki);
             textWriter.WriteElementString(gameFileCurrentVersion_Four_Season_Baduki, verCurrentGame_Four_Season_Baduki);
             textWriter.WriteElementString(gameFileCurrentVersion_Bakara, verCurrentGame_Bakara);
@@ -335,7 +335,7 @@ namespace Updater
             textWriter.WriteStartDocument();
             textWriter.WriteStartElement("ServerSetting");
             textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate);
-            textWriter.WriteElementString(gameFileCurrentVersion_Hodem, verCurrentGame_Holdem);
+            textWriter.WriteElementString(gameFileCurrentVersion_Holdem, verCurrentGame_Holdem);
             textWriter.WriteElementString(gameFileCurrentVersion_Baduki, verCurrentGame_Baduki);
             textWriter.WriteElementString(gameFileCurrentVersion_Four_Season_Baduki, verCurrentGame_Four_Season_Baduki);
             textWriter.WriteElementString(gameFileCurrentVersion_Bakara, verCurrentGame_Bakara);
@@ -352,7 +352,7 @@ namespace Updater
             textWriter.WriteStartDocument();
             textWriter.WriteStartElement("ServerSetting");
             textWriter.WriteElementString(updaterFileCurrentVersion, verCurrentUpdate = version_updater);
-            textWriter.WriteElementString(gameFileCurrentVersion_Hodem, verCurrentGame_Holdem = version_holdem);
+            textWriter.WriteElementString(gameFileCurrentVersion_Holdem, verCurrentGame_Holdem = version_holdem);
             textWriter.WriteElementString(gameFileCurrentVersion_Baduki, verCurrentGame_Baduki = version_baduki);
             textWriter.WriteElementString(gameFileCurrentVersion_Four_Season_Baduki, verCurrentGame_Four_Season_Baduki = version_4s_baduki);
             textWriter.WriteElementString(gameFileCurrentVersion_Bakara, verCurrentGame_Bakara = version_bakara);
