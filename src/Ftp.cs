@@ -130,10 +130,8 @@ namespace Updater
         }
         public static string SetFtpPort(string URI)
         {
-            string[] str = null;
-            string ftpPathPortSet = string.Empty;
-            str = URI.Split('/');
-            ftpPathPortSet = @"ftp://" + str[0] + ftpPathPort;
+            string[] str = URI.Split('/');
+            string ftpPathPortSet = @"ftp://" + str[0] + ftpPathPort;
             if (str_FtpServer != string.Empty)
                 ftpPathPortSet = @"ftp://" + str_FtpServer;
             str[0] = ftpPathPortSet;
